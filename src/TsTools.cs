@@ -1,12 +1,12 @@
 using UnityEngine;
 
-public class TsTools : MonoBehaviour
+public static class TsTools
 {
     /// <summary>
     /// Zero always prints "€ 0,00". Other values show decimals only when showDecimal is true, with
     /// separators from the current culture.
     /// </summary>
-    public static string MoneyStr(float val, bool? showDecimal = null)
+    public static string MoneyStr(this float val, bool? showDecimal = null)
     {
         if (val == 0)
             return ("€ " + "0,00");

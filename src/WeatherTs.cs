@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WeatherTs : MonoBehaviour
+{
+    public Material[] RoadMaterials;
+}
