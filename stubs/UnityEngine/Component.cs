@@ -79,7 +79,8 @@ namespace UnityEngine
                 EngineHost.behaviours.Remove(b);
             }
             destroyed = true;
-            m_GameObject.components.Remove(this);
+            if (!(this is Transform))
+                m_GameObject.components.Remove(this);
         }
     }
 

@@ -180,10 +180,10 @@ namespace UnityEngine
                 Deactivate(this);
             foreach (Transform child in transform.children.ToArray())
                 child.gameObject.DestroyNow();
-            foreach (Component c in components.ToArray())
-                c.DestroyNow();
             if (transform.parent != null)
                 transform.parent.children.Remove(transform);
+            foreach (Component c in components.ToArray())
+                c.DestroyNow();
             all.Remove(this);
         }
 
