@@ -187,23 +187,17 @@ namespace UnityEngine
             all.Remove(this);
         }
 
+        // A path's first object must be active; the rest is found as Transform.Find finds it, inactive parts too.
         public static GameObject Find(string path)
         {
-            string[] names = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] names = path.Split(new[] { '/' }, 2, StringSplitOptions.RemoveEmptyEntries);
             foreach (GameObject go in all)
             {
-                if (go.name != names[names.Length - 1] || !go.activeInHierarchy)
+                if (go.name != names[0] || !go.activeInHierarchy)
                     continue;
-                Transform t = go.transform;
-                int i = names.Length - 2;
-                for (; i >= 0; i--)
-                {
-                    t = t.parent;
-                    if (t == null || t.name != names[i])
-                        break;
-                }
-                if (i < 0)
-                    return go;
+                Transform t = names.Length > 1 ? go.transform.Find(names[1]) : go.transform;
+                if (t != null)
+                    return t.gameObject;
             }
             return null;
         }
