@@ -30,4 +30,9 @@ static class Play
     {
         return Get<Text>(path).text;
     }
+
+    public static void Click(string path)
+    {
+        Get<Button>(path).onClick.Invoke();
+    }
 }
