@@ -187,7 +187,8 @@ namespace UnityEngine
             all.Remove(this);
         }
 
-        // A path's first object must be active; the rest is found as Transform.Find finds it, inactive parts too.
+        // A path's first object must be active; the rest is found as Transform.Find finds it, inactive parts too:
+        // the scripts rely on it (JobList.ShowJob shows a pin's hidden "To" by its path).
         public static GameObject Find(string path)
         {
             string[] names = path.Split(new[] { '/' }, 2, StringSplitOptions.RemoveEmptyEntries);
