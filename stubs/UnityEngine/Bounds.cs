@@ -14,19 +14,8 @@ namespace UnityEngine
             half = size * 0.5f;
         }
 
-        public Vector3 center
-        {
-            get => centre;
-            set => centre = value;
-        }
-
-        public Vector3 size
-        {
-            get => half * 2f;
-            set => half = value * 0.5f;
-        }
-
-        public Vector3 extents => half;
+        public Vector3 center => centre;
+        public Vector3 size => half * 2f;
         public Vector3 min => centre - half;
         public Vector3 max => centre + half;
 

@@ -58,11 +58,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
         public static Object Instantiate(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;

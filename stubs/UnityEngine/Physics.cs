@@ -165,10 +165,10 @@ namespace UnityEngine
 
         static void Send(Collider target, string message, object arg)
         {
-            foreach (Behaviour b in GameObject.Behaviours(target.gameObject))
+            foreach (Component c in target.gameObject.components.ToArray())
             {
-                if (b.gameObject == target.gameObject && b.live)
-                    EngineHost.Send(b, message, arg);
+                if (c is Behaviour && ((Behaviour)c).live)
+                    EngineHost.Send((Behaviour)c, message, arg);
             }
         }
     }

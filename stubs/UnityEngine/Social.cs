@@ -1,7 +1,6 @@
 // Stand-in for Unity's Social API (a sign-in service; Unity is not here): the local user is not signed in until
-// Authenticate, which signs in a local user with no image; scores and progress are kept and answered with success.
+// Authenticate, which signs in a local user with no image; scores and progress are answered with success.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -26,8 +25,6 @@ namespace UnityEngine
 {
     public static class Social
     {
-        internal static Dictionary<string, double> reported = new Dictionary<string, double>();
-
         public static ILocalUser localUser { get; internal set; } = new LocalUser();
 
         internal class LocalUser : ILocalUser
@@ -48,13 +45,11 @@ namespace UnityEngine
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            reported[board] = score;
             callback(true);
         }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            reported[achievementID] = progress;
             callback(true);
         }
     }

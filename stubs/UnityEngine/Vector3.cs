@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Vector3 (Unity is not here): written from the game's callers.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -71,6 +70,5 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 }
