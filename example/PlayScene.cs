@@ -56,7 +56,7 @@ public static class PlayScene
         Mesh("Chassis/Head/Interior/Wheel", truck, Mat("SteeringWheel"));
         Mesh("Chassis/Body", truck, Mat("RenaultPaint"));
         Make("Static/ConnectPoint", truck).transform.localPosition = new Vector3(0, 0, -2.8f);
-        Box(Make("ConnectCollider", truck, typeof(ConnectCollider)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), true).transform.localPosition = new Vector3(0, 1.3f, -3.2f);
+        Box(Make("Static/ConnectCollider", truck, typeof(ConnectCollider)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), true).transform.localPosition = new Vector3(0, 1.3f, -3.2f);
         Box(Make("SplatCheck", truck, typeof(CheckSplat)), Vector3.zero, new Vector3(2, 1, 6), true).GetComponent<CheckSplat>().grass = grass;
 
         Trailer("CurtainSide", "Curtain");
@@ -84,7 +84,9 @@ public static class PlayScene
         Road(nav, "Junction/InterchangeSouth", true, "Berlin", "Munich", j1, new Vector3(-330, 0, -1180), j2);
         Road(nav, "Junction/InterchangeNorth", false, "Munich", "Berlin", j1, new Vector3(-330, 0, -1180), j2);
 
-        Mesh("Marker", Prefab("ParkSpot", "ParkSpot", false), Mat("ParkMarker"));
+        Transform spot = Prefab("ParkSpot", "ParkSpot", false);
+        Box(spot.gameObject, new Vector3(0, 1, 0), new Vector3(4, 4, 16), true).AddComponent<ParkSpot>();
+        Mesh("Marker", spot, Mat("ParkMarker"));
         EngineHost.Register("PostProfile", new PostProcessingProfile { name = "PostProfile" });
         EngineHost.Register("Cubemap", new Cubemap { name = "Cubemap" });
     }
@@ -99,7 +101,7 @@ public static class PlayScene
         Mesh("Chassis/Body", trailer, Mat(name + "Paint"));
         Mesh("Chassis/Body/" + part, trailer, Mat(part));
         Make("Static/ConnectPoint", trailer).transform.localPosition = new Vector3(0, 0, 6);
-        Box(Make("ConnectCollider", trailer, typeof(ConnectCollider)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), true).transform.localPosition = new Vector3(0, 1.3f, 6.2f);
+        Box(Make("Static/ConnectCollider", trailer, typeof(ConnectCollider)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), true).transform.localPosition = new Vector3(0, 1.3f, 6.2f);
         Mesh("Static/Legs", trailer, Mat("Legs"));
     }
 
@@ -231,7 +233,7 @@ public static class PlayScene
         Label("Fuel/FuelRunOut/Service/Text", dash, "Call fuel service");
         Btn("Fuel/FuelRunOut/Video", dash, () => Rewarded(rewarded, "GasService"));
         Label("Fuel/FuelRunOut/Video/Text", dash, "Watch Video");
-        Ui("TruckDamage", dash, typeof(Animation));
+        Btn("TruckDamage", dash, Show(repair.gameObject, true)).gameObject.AddComponent<Animation>();
         Ui("TruckDamage/Radial", dash, typeof(Image));
         Ui("Nav", dash, typeof(Animation));
         Label("Nav/Text/KmLeft", dash);
@@ -251,7 +253,7 @@ public static class PlayScene
 
         controls.GetComponent<RCC_MobileButtons>().controllerSets = new[] { Off(Ui("Buttons", controls)), Off(Ui("Tilt", controls)), Ui("SteeeringWheel", controls) };
         Ui("SteeeringWheel/Steering Wheel", controls, typeof(Image), typeof(SteeringWheel));
-        Off(Btn("ConnectTrailer", controls).gameObject);
+        Off(Btn("ConnectTrailer", controls, init.ConnectTrailer).gameObject);
 
         MenuEnable menu = pause.GetComponent<MenuEnable>();
         menu.song = new AudioClip { name = "MenuSong", length = 120 };
@@ -293,7 +295,7 @@ public static class PlayScene
         Label("Panel/Top/Lvl", done);
         Label("Panel/Top/Dist/Text", done);
         Label("Panel/Top/Time/Text", done);
-        Btn("Panel/Continue", done, jobDone.Continue);
+        Btn("Panel/Continue", done, menu.Disabled, jobDone.Continue);
         Label("Panel/Continue/Text", done, "Continue");
 
         BuildSettingsPanel(panel, assets);

@@ -316,44 +316,61 @@ public class Init : MonoBehaviour
 		}
 		else
 		{
-			isTrailer = true;
-
-			truck.transform.Find("Static").gameObject.SetActive(false);
-			trailer.transform.Find("Static").gameObject.SetActive(false);
-
-			Quaternion trailerRot = Quaternion.Euler(0, 0, 0);
-			Quaternion truckRot = Quaternion.Euler(0, 0, 0);
-
-			truckRot = truck.transform.rotation;
-
-			if (Prefs.LastTrailerRotation != trailerRot && RememberPosition)
-			{
-				trailerRot = Prefs.LastTrailerRotation;
-			}
-			else
-			{
-				trailerRot = truck.transform.rotation;
-			}
-
-			trailer.transform.rotation = trailerRot;
-
-			truck.transform.rotation = trailer.transform.rotation;
-
-			trailer.GetComponent<ConfigurableJoint>().connectedBody = truck.GetComponent<Rigidbody>();
-			trailer.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(0, truck.transform.Find("Static/ConnectPoint").transform.localPosition.y, truck.transform.Find("Static/ConnectPoint").transform.localPosition.z);
-
-			truck.transform.rotation = truckRot;
-
-			Vector3 con = truck.transform.Find("Static/ConnectPoint").transform.position;
-			Vector3 localPos = trailer.transform.Find("Static/ConnectPoint").localPosition;
-
-			trailer.transform.position = con + (Quaternion.Euler(0, trailer.transform.eulerAngles.y - 180, 0) * new Vector3(0f, Mathf.Abs(localPos.y), localPos.z));
-
-			trailer.GetComponent<Rigidbody>().isKinematic = false;
-			trailer.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(0, truck.transform.Find("Static/ConnectPoint").transform.localPosition.y, truck.transform.Find("Static/ConnectPoint").transform.localPosition.z);
-
-			vcc.mouseOrbit.SetTrailer();
+			JoinTrailer();
 		}
+	}
+
+	public void ConnectTrailer()
+	{
+		Prefs.IsTrailerContacted = true;
+		Prefs.LastTrailerRotation = trailerTransform.rotation;
+		JoinTrailer();
+
+		GameObject.Find("Truck").transform.Find("Arrow").gameObject.SetActive(false);
+		GameObject.Find("UI/Controls/ConnectTrailer").SetActive(false);
+		SetNavigation(false, true);
+	}
+
+	void JoinTrailer()
+	{
+		GameObject trailer = trailerTransform.gameObject;
+		isTrailer = true;
+
+		truck.transform.Find("Static").gameObject.SetActive(false);
+		trailer.transform.Find("Static").gameObject.SetActive(false);
+
+		Quaternion trailerRot = Quaternion.Euler(0, 0, 0);
+		Quaternion truckRot = Quaternion.Euler(0, 0, 0);
+
+		truckRot = truck.transform.rotation;
+
+		if (Prefs.LastTrailerRotation != trailerRot && RememberPosition)
+		{
+			trailerRot = Prefs.LastTrailerRotation;
+		}
+		else
+		{
+			trailerRot = truck.transform.rotation;
+		}
+
+		trailer.transform.rotation = trailerRot;
+
+		truck.transform.rotation = trailer.transform.rotation;
+
+		trailer.GetComponent<ConfigurableJoint>().connectedBody = truck.GetComponent<Rigidbody>();
+		trailer.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(0, truck.transform.Find("Static/ConnectPoint").transform.localPosition.y, truck.transform.Find("Static/ConnectPoint").transform.localPosition.z);
+
+		truck.transform.rotation = truckRot;
+
+		Vector3 con = truck.transform.Find("Static/ConnectPoint").transform.position;
+		Vector3 localPos = trailer.transform.Find("Static/ConnectPoint").localPosition;
+
+		trailer.transform.position = con + (Quaternion.Euler(0, trailer.transform.eulerAngles.y - 180, 0) * new Vector3(0f, Mathf.Abs(localPos.y), localPos.z));
+
+		trailer.GetComponent<Rigidbody>().isKinematic = false;
+		trailer.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(0, truck.transform.Find("Static/ConnectPoint").transform.localPosition.y, truck.transform.Find("Static/ConnectPoint").transform.localPosition.z);
+
+		vcc.mouseOrbit.SetTrailer();
 	}
 
 	public void SetNavigation(bool instantiate, bool setActive)

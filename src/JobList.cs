@@ -72,6 +72,10 @@ public class JobList : MonoBehaviour
     {
         if (Prefs.CurrentCity == string.Empty)
             return;
+        foreach (Transform item in transform.Find("Jobs/ScrollView/Viewport/Content"))
+        {
+            Destroy(item.gameObject);
+        }
         int j = 1;
         int y = -175;
         int lvl = Prefs.Level;
@@ -186,11 +190,6 @@ public class JobList : MonoBehaviour
         if (canRefresh == false && city == Prefs.CurrentCity)
             return;
         canRefresh = false;
-
-        foreach (Transform item in transform.Find("Jobs/ScrollView/Viewport/Content"))
-        {
-            Destroy(item.gameObject);
-        }
 
         trailers = transform.parent.Find("Garage/Garage").GetComponent<TruckList>().Trailers;
         if (Prefs.CurrentCity != string.Empty)

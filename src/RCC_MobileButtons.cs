@@ -5,6 +5,11 @@ public class RCC_MobileButtons : MonoBehaviour
     public float sensitivity;
     public GameObject[] controllerSets;
 
+    void Start()
+    {
+        ChangeController(Prefs.Controller);
+    }
+
     public void ChangeController(int i)
     {
         Prefs.Controller = i;

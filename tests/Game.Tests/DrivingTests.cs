@@ -115,7 +115,7 @@ public class DrivingTests
         Near(new Vector3(-10, 0, 13.8f), trailer.position);
         Assert.Same(Truck.GetComponent<Rigidbody>(), trailer.GetComponent<ConfigurableJoint>().connectedBody);
         Near(new Vector3(0, 0, -2.8f), trailer.GetComponent<ConfigurableJoint>().connectedAnchor);
-        Assert.False(trailer.GetComponent<Rigidbody>().isKinematic || On("Truck/CurtainSide/Static") || On("Truck/Renault/Static") || On("Truck/Arrow"));
+        Assert.False(trailer.GetComponent<Rigidbody>().isKinematic || On("Truck/CurtainSide/Static") || On("Truck/Renault/Static") || On("Truck/Arrow") || On("UI/Controls/ConnectTrailer"));
         Assert.True(On("NavigationPath") && On("UI/DashBoard/NavPercentage") && On("Areas/DeliverAreas/Prague/ParkSpot(Clone)"));
         Assert.Empty(EngineHost.Errors);
     }
@@ -217,9 +217,9 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J23_ConnectButtonShowsWhileTheConnectCollidersTouch()
+    public void J23_ConnectButtonShowsWhileTheConnectCollidersTouchAndHitchesTheTrailer()
     {
-        Boot(1, () => Job(false));
+        Boot(1, () => { Job(false); Prefs.LastPosition = new Vector3(300, 0, -300); Prefs.LastTrailerRotation = Quaternion.Euler(0, 90, 0); });
         Transform trailer = Find("Truck/CurtainSide");
         Assert.False(On("UI/Controls/ConnectTrailer"));
         Truck.rotation = trailer.rotation;
@@ -227,6 +227,13 @@ public class DrivingTests
         Assert.True(On("UI/Controls/ConnectTrailer"));
         Drive(0.1f, new Vector3(-10, 0, 5));
         Assert.False(On("UI/Controls/ConnectTrailer"));
+        Drive(0.1f, trailer.TransformPoint(new Vector3(0, 0, 9.4f)));
+        Play.Click("UI/Controls/ConnectTrailer");
+        EngineHost.Run(1.5f);
+        Assert.True(Prefs.IsTrailerContacted && On("NavigationPath") && On("UI/DashBoard/NavPercentage"));
+        Assert.Same(Truck.GetComponent<Rigidbody>(), trailer.GetComponent<ConfigurableJoint>().connectedBody);
+        Near(Truck.TransformPoint(new Vector3(0, 0, -8.8f)), trailer.position);
+        Assert.False(trailer.GetComponent<Rigidbody>().isKinematic || On("Truck/CurtainSide/Static") || On("Truck/Arrow") || On("UI/Controls/ConnectTrailer"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -280,6 +287,7 @@ public class DrivingTests
         car.currentConsumption = 0.01f;
         EngineHost.Run(6);
         Assert.True(On("UI/DashBoard/Fuel/FuelRunOut"));
+        Assert.Equal(0f, Play.Get<Image>("UI/DashBoard/Fuel/Radial").fillAmount);
         Assert.False(car.engineRunning);
         Assert.Empty(EngineHost.Errors);
     }

@@ -62,8 +62,12 @@ public class MenuTests
         EngineHost.Frame(0.1f);
     }
 
-    // Resumes a saved Berlin-Prague job and delivers it.
-    static void Deliver(float reward, bool auto, float damage = 1)
+    static Transform Truck => GameObject.Find("Truck/Renault").transform;
+
+    static Transform Trailer => GameObject.FindWithTag("Trailer").transform;
+
+    // Resumes a saved Berlin-Prague job, its trailer not yet hitched.
+    static void Resume(float reward, float damage)
     {
         Boot(() =>
         {
@@ -77,8 +81,36 @@ public class MenuTests
             Social.localUser.Authenticate(ok => { });
         });
         Prefs.Money = 0;
-        G<JobFunctions>("UI/JobDone").ShowParkUi(auto ? "button" : "slider");
-        Play.Click(auto ? "UI/Autopark/Bg/Button" : "UI/Autopark/Bg/Slider");
+    }
+
+    // Backs the truck onto the trailer and clicks ConnectTrailer.
+    static void Hitch()
+    {
+        Truck.rotation = Trailer.rotation;
+        Truck.position = Trailer.TransformPoint(new Vector3(0, 0, 9.4f));
+        EngineHost.Frame(0.1f);
+        Assert.True(On("UI/Controls/ConnectTrailer"));
+        Play.Click("UI/Controls/ConnectTrailer");
+    }
+
+    // Drives truck and trailer to a point of Prague's park spot, the trailer turned by yaw from the spot's heading.
+    static void Park(Vector3 local, float yaw)
+    {
+        Transform spot = GameObject.Find("Areas/DeliverAreas/Prague/ParkSpot(Clone)").transform;
+        Trailer.rotation = Truck.rotation = Quaternion.Euler(0, spot.eulerAngles.y + yaw, 0);
+        Trailer.position = spot.TransformPoint(local);
+        Truck.position = Trailer.TransformPoint(new Vector3(0, 0, 8.8f));
+        EngineHost.Frame(0.1f);
+    }
+
+    static void Deliver(float reward, bool auto, float damage = 1)
+    {
+        Resume(reward, damage);
+        Hitch();
+        Park(new Vector3(0, 0, auto ? 20 : 0), 0);
+        string button = auto ? "UI/Autopark/Bg/Button" : "UI/Autopark/Bg/Slider";
+        Assert.True(On(button));
+        Play.Click(button);
     }
 
     [Fact]
@@ -102,16 +134,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void MenuShowsSavedPrefsUnappliedAndTimeFadesBackInSteps()
+    public void SavedControllerAppliesAtStartMenuShowsSavedPrefsUnappliedAndTimeFadesBackInSteps()
     {
         Boot(() => { Prefs.Controller = 0; Prefs.Resolution = 1; Prefs.Quality = "Medium"; Prefs.Shadows = "Off"; Prefs.Audio = 0.3f; Prefs.Sensitivity = 0.6f; });
+        Assert.True(On("UI/Controls/Buttons") && !On("UI/Controls/SteeeringWheel"));
         Open();
         foreach (string t in new[] { "Controls/Controllers/Button", "Settings/Resolution/100", "Settings/Graphics/Medium", "Settings/Shadows/Off", "Settings/PostEffects/On" })
             Assert.True(G<Toggle>(S + t).isOn, t);
         Assert.False(G<Toggle>(S + "Controls/Controllers/Steering").isOn);
         Assert.Equal("0.3 0.6", G<Slider>(S + "Settings/Sound/Slider").value + " " + G<Slider>(S + "Controls/Sensitivity/Slider").value);
-        // Not applied: ChangeController(0) would hide the steering wheel.
-        Assert.True(!On("UI/Controls/Buttons") && On("UI/Controls/SteeeringWheel"));
+        // Not applied: PostOn would add a second post-processing behaviour.
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<PostProcessingBehaviour>());
         Play.Click(S + "Header/Close");
         EngineHost.Run(1);
         Assert.InRange(Time.timeScale, 0.1f, 0.9f);
@@ -163,12 +196,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void J10_MarketListsOneEntryPerDestinationOfTheCity()
+    public void J10_MarketListsOneEntryPerDestinationOfTheCityAfterEachRefresh()
     {
         Boot();
         List();
+        Play.Click(J + "Header/Refresh");
+        Play.Click(J + "Header/Refresh");
+        EngineHost.Frame(0.1f);
         Assert.True(On(J + "ScrollView") && !On(N + "Panel") && !On(J + "GoToCity"));
-        Assert.Equal(2, Entries.Length);
+        Assert.Equal("Job1 Job2", string.Join(" ", Entries.Select(e => e.name)));
         foreach (var (city, km) in new[] { ("Prague", 350), ("Munich", 585) })
         {
             Transform e = Entry(city);
@@ -282,12 +318,13 @@ public class MenuTests
     public void J14_AutoParkPaysTheRewardWithoutParkBonusAnimatesAndContinues()
     {
         Deliver(3000, true);
+        AudioSource engine = Truck.gameObject.AddComponent<AudioSource>();
         Assert.Equal("€ 3,000|-|€ 0,00|€ 3,000|500 XP|-|0,00 XP|500 XP", Lines("UI/JobDone/Panel/Content/", "Reward", "Park", "Damage", "Total", "RewardXP", "ParkXP", "DamageXP", "TotalXP"));
         Assert.Equal("3000 3000 500 1 0 1", string.Join(" ", Prefs.Money, Prefs.MoneyEarnt, Prefs.Xp, Prefs.CompetedJobs, Prefs.Job.JobID, PlayerPrefs.GetInt("ondsad3k3kk3xylcn")));
         Assert.InRange(Prefs.DistanceDriven, 340, 360);
         EngineHost.Run(0.5f);
         Assert.False(On("Areas/DeliverAreas/Prague/ParkSpot(Clone)"));
-        Assert.True(Time.timeScale == 0.02f && G<AudioSource>("UI/JobDone").isPlaying);
+        Assert.True(Time.timeScale == 0.02f && G<AudioSource>("UI/JobDone").isPlaying && engine.mute);
         EngineHost.Run(6);
         Assert.Equal("500 / 1000", Tx("UI/JobDone/Panel/Top/XP"));
         Assert.Equal(0.5f, G<Image>("UI/JobDone/Panel/Top/Logo/Ring").fillAmount, 1);
@@ -295,6 +332,22 @@ public class MenuTests
         Assert.Equal(0f, Time.timeScale);
         EngineHost.Frame(0.1f);
         Assert.False(On("UI/JobDone") || On("Truck/CurtainSide"));
+        EngineHost.Run(6);
+        Assert.True(Time.timeScale == 1 && !engine.mute);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ParkSpotWantsTheHitchedTrailerLinedUpInsideAndHidesOutsideTheArea()
+    {
+        Resume(1000, 1);
+        Park(Vector3.zero, 0);
+        Assert.False(On("UI/Autopark"));
+        Hitch();
+        Park(Vector3.zero, 90);
+        Assert.True(On("UI/Autopark/Bg/Wrong") && !On("UI/Autopark/Bg/Slider") && !On("UI/Autopark/Bg/Button"));
+        Park(new Vector3(0, 0, 60), 0);
+        Assert.False(On("UI/Autopark"));
         Assert.Empty(EngineHost.Errors);
     }
 

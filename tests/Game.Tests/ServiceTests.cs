@@ -176,7 +176,8 @@ public class ServiceTests
         Boot();
         Prefs.TruckDamage = 0.6f;
         Prefs.Fuel = Play.Get<Image>("UI/DashBoard/Fuel/Radial").fillAmount = 0.5f;
-        Open("RepairGas");
+        Play.Click("UI/DashBoard/TruckDamage");
+        Assert.True(On("UI/RepairGas"));
         Play.Click("UI/RepairGas/Bg/Repair");
         Assert.Equal(1f, Prefs.TruckDamage);
         Assert.Equal(1f, Play.Get<Image>("UI/DashBoard/TruckDamage/Radial").fillAmount);
