@@ -21,12 +21,7 @@ public class DrivingTests
 
     static void Job(bool hitched)
     {
-        Prefs.Job.JobID = 1;
-        Prefs.Job.Name = "CurtainSide";
-        Prefs.Job.From = "Berlin";
-        Prefs.Job.To = "Prague";
-        Prefs.Job.Km = 350;
-        Prefs.Job.Reward = 5000;
+        Play.Job();
         Prefs.IsTrailerContacted = hitched;
         Prefs.CurrentCity = "Berlin";
         Prefs.member = false;

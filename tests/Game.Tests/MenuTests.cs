@@ -71,12 +71,7 @@ public class MenuTests
     {
         Boot(() =>
         {
-            Prefs.Job.JobID = 1;
-            Prefs.Job.Name = "CurtainSide";
-            Prefs.Job.From = "Berlin";
-            Prefs.Job.To = "Prague";
-            Prefs.Job.Km = 350;
-            Prefs.Job.Reward = reward;
+            Play.Job(reward);
             Prefs.TrailerDamage = damage;
             Social.localUser.Authenticate(ok => { });
         });

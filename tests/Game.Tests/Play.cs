@@ -21,6 +21,17 @@ static class Play
         EngineHost.Run(seconds);
     }
 
+    // A saved Berlin-Prague job with the CurtainSide trailer.
+    public static void Job(float reward = 5000)
+    {
+        Prefs.Job.JobID = 1;
+        Prefs.Job.Name = "CurtainSide";
+        Prefs.Job.From = "Berlin";
+        Prefs.Job.To = "Prague";
+        Prefs.Job.Km = 350;
+        Prefs.Job.Reward = reward;
+    }
+
     public static T Get<T>(string path)
     {
         return GameObject.Find(path).GetComponent<T>();

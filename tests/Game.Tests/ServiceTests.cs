@@ -77,10 +77,7 @@ public class ServiceTests
     public void RescueWithATrailerTakesBothToTheNearestRoutePoint()
     {
         Play.Empty();
-        Prefs.Job.JobID = 1;
-        Prefs.Job.Name = "CurtainSide";
-        Prefs.Job.From = "Berlin";
-        Prefs.Job.To = "Prague";
+        Play.Job();
         Prefs.IsTrailerContacted = true;
         PlayScene.Build();
         EngineHost.Run(0.2f);
