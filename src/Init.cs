@@ -391,7 +391,7 @@ public class Init : MonoBehaviour
 
 			if (!setActive)
 			{
-				GameObject.Find("NavigationPath").SetActive(false);
+				go.SetActive(false);
 			}
 
 			GameObject original = Resources.Load("Navigation") as GameObject;
@@ -474,7 +474,7 @@ public class Init : MonoBehaviour
 		_navPercFinishedLength = 0;
 		_navYuzde = 0;
 
-		StopCoroutine(CalculateLeftLength());
+		if (leftLength != null) StopCoroutine(leftLength);
 		NavPercImage.gameObject.SetActive(false);
 
 		Destroy(_navPath.gameObject);
@@ -521,9 +521,10 @@ public class Init : MonoBehaviour
 		NavPercImage.fillAmount = 0;
 		NavPercImage.gameObject.SetActive(true);
 
-		StartCoroutine(CalculateLeftLength());
+		leftLength = StartCoroutine(CalculateLeftLength());
 	}
 
+	Coroutine leftLength;
 	bool _calculatePerc;
 	float _percTotatlKm;
 

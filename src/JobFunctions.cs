@@ -227,6 +227,7 @@ public class JobFunctions : MonoBehaviour {
                     xpToLevelUp = TsTools.XpToLevelUp(lvlBefore);
                     transform.Find("Panel/Top/Lvl").GetComponent<Text>().text = "Lvl " + lvlBefore;
                     ring.fillAmount = 0;
+                    xpBefore = 0;
                     lvlRaised -= 1;
                 }
             } else {

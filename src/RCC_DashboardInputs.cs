@@ -116,7 +116,7 @@ public class RCC_DashboardInputs : MonoBehaviour
     {
         //Setting current KM/H label.
         if (isKmh) KMHLabel.text = currentCarController.speed > 199 ? ((int)(currentCarController.speed)).ToString() : _kmhStrings[(int)currentCarController.speed];
-        else KMHLabel.text = _kmhStrings[(int)(currentCarController.speed * .62f)];
+        else KMHLabel.text = currentCarController.speed * .62f > 199 ? ((int)(currentCarController.speed * .62f)).ToString() : _kmhStrings[(int)(currentCarController.speed * .62f)];
 
         //Setting gear info.
         if (!currentCarController.changingGear)
@@ -194,8 +194,7 @@ public class RCC_DashboardInputs : MonoBehaviour
 
     void FuelRunOut()
     {
-        // These absolute paths must match the scene hierarchy.
-        GameObject.Find("UI/DashBoard/Fuel/Message").gameObject.SetActive(false);
+        FuelGuage.transform.parent.Find("Message").gameObject.SetActive(false);
         FuelGuage.transform.parent.Find("FuelRunOut").gameObject.SetActive(true);
         if (currentCarController.engineRunning)
             currentCarController.KillOrStartEngine(false);
@@ -216,6 +215,6 @@ public class RCC_DashboardInputs : MonoBehaviour
     IEnumerator _ShowFuelMessage()
     {
         yield return new WaitForSeconds(10);
-        GameObject.Find("UI/DashBoard/Fuel/Message").gameObject.SetActive(false);
+        FuelGuage.transform.parent.Find("Message").gameObject.SetActive(false);
     }
 }

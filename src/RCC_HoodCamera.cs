@@ -26,7 +26,7 @@ public class RCC_HoodCamera : MonoBehaviour
     {
 
         if (!GetComponent<Rigidbody>())
-            yield return null;
+            yield break;
 
         yield return new WaitForFixedUpdate();
         GetComponent<Rigidbody>().interpolation = RigidbodyInterpolation.None;

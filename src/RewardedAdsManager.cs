@@ -66,7 +66,7 @@ public class RewardedAdsManager : MonoBehaviour
             else if (type == "Repair" || type == "Gas" || type == "GasService" || type == "RepairService")
             {
                 GameObject.Find("UI/RepairGas/Bg/Watch/Text").GetComponent<Text>().text = "Ad not loaded";
-                GameObject.Find("UI/RepairGas/Bg/Watch/").GetComponent<Button>().interactable = false;
+                GameObject.Find("UI/RepairGas/Bg/Watch").GetComponent<Button>().interactable = false;
             }
         }
     }
@@ -114,7 +114,7 @@ public class RewardedAdsManager : MonoBehaviour
         else if (type == "Repair" || type == "Gas" || type == "GasService" || type == "RepairService")
         {
             GameObject.Find("UI/RepairGas/Bg/Watch/Text").GetComponent<Text>().text = "Video Error";
-            GameObject.Find("UI/RepairGas/Bg/Watch/").GetComponent<Button>().interactable = false;
+            GameObject.Find("UI/RepairGas/Bg/Watch").GetComponent<Button>().interactable = false;
         }
     }
 }

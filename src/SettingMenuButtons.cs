@@ -132,7 +132,8 @@ public class SettingMenuButtons : MonoBehaviour
         if(quality == "QualityLow")
         {
             QualitySettings.SetQualityLevel(0);
-            Object.FindObjectOfType<RCC_CarControllerV3>().transform.Find("Chassis/Body").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Mobile/Diffuse");
+            if(Object.FindObjectOfType<RCC_CarControllerV3>())
+                Object.FindObjectOfType<RCC_CarControllerV3>().transform.Find("Chassis/Body").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Mobile/Diffuse");
             foreach(TSSimpleCar2 s in Object.FindObjectsOfType<TSSimpleCar2>())
             {
                 s.transform.Find("Chassis").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Legacy Shaders/Diffuse");
@@ -170,7 +171,8 @@ public class SettingMenuButtons : MonoBehaviour
         {
             QualitySettings.SetQualityLevel(3);
 
-            Object.FindObjectOfType<RCC_CarControllerV3>().transform.Find("Chassis/Body").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Standard (Specular setup)");
+            if(Object.FindObjectOfType<RCC_CarControllerV3>())
+                Object.FindObjectOfType<RCC_CarControllerV3>().transform.Find("Chassis/Body").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Standard (Specular setup)");
             foreach(TSSimpleCar2 s in Object.FindObjectsOfType<TSSimpleCar2>())
             {
                 s.transform.Find("Chassis").GetComponent<MeshRenderer>().sharedMaterials[0].shader = Shader.Find("Standard");

@@ -171,6 +171,11 @@ public class MenuTests
         Assert.Equal(hour + 1, sky.Cycle.Hour, 3);
         Assert.True(On("UI/Controls/Tilt") && !On("UI/Controls/SteeeringWheel"));
         Assert.Equal(0.5f, G<RCC_MobileButtons>("UI/Controls").sensitivity);
+        // With no player car, a lower quality is still applied and saved.
+        UnityEngine.Object.Destroy(Truck.gameObject);
+        EngineHost.Frame(0.1f);
+        G<Toggle>(S + "Settings/Graphics/Medium").isOn = true;
+        Assert.Equal("Medium Standard (Specular setup)", Prefs.Quality + " " + G<WeatherTs>("Assets/Weather").RoadMaterials[0].shader.name);
         Assert.Empty(EngineHost.Errors);
     }
 
