@@ -718,17 +718,17 @@ public class Init : MonoBehaviour
 	{
 		if (!isLoaded && isMapSet)
 		{
-			clor = Mathf.Lerp(clor, 0f, Time.deltaTime);
+			transitionAlpha = Mathf.Lerp(transitionAlpha, 0f, Time.deltaTime);
 
-			Transition.GetComponent<Image>().color = new Color(0, 0, 0, clor);
+			Transition.GetComponent<Image>().color = new Color(0, 0, 0, transitionAlpha);
 
-			if (clor < 0.05f)
+			if (transitionAlpha < 0.05f)
 			{
 				Destroy(Transition);
 				isLoaded = true;
 			}
 
-			if (clor > 0.7f)
+			if (transitionAlpha > 0.7f)
 			{
 				return;
 			}
@@ -749,9 +749,9 @@ public class Init : MonoBehaviour
 				{
 					transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.Euler(15, truck.transform.eulerAngles.y, 0), Time.deltaTime * 4);
 
-					t = Mathf.Lerp(t, 50, Time.deltaTime / 100);
+					camLerpSpeed = Mathf.Lerp(camLerpSpeed, 50, Time.deltaTime / 100);
 
-					transform.position = Vector3.Slerp(transform.position, truck.transform.position + transform.rotation * new Vector3(0, 1.2f, isTrailer ? -(vcc.mouseOrbit.distance + vcc.mouseOrbit._distance) : -10), Time.deltaTime * t);
+					transform.position = Vector3.Slerp(transform.position, truck.transform.position + transform.rotation * new Vector3(0, 1.2f, isTrailer ? -(vcc.mouseOrbit.distance + vcc.mouseOrbit._distance) : -10), Time.deltaTime * camLerpSpeed);
 
 					GetComponent<Camera>().fieldOfView = Mathf.Lerp(GetComponent<Camera>().fieldOfView, 60, Time.deltaTime * 1.8f);
 
@@ -853,18 +853,18 @@ public class Init : MonoBehaviour
 
 	public void SetResolution(float res)
 	{
-		int z = (int)(PlayerPrefs.GetInt("width") / res);
-		int x = (int)(PlayerPrefs.GetInt("height") / res);
+		int width = (int)(PlayerPrefs.GetInt("width") / res);
+		int height = (int)(PlayerPrefs.GetInt("height") / res);
 
-		if (x > z)
+		if (height > width)
 		{
-			z = x;
-			x = (int)(PlayerPrefs.GetInt("width") / res);
+			width = height;
+			height = (int)(PlayerPrefs.GetInt("width") / res);
 		}
 
 		Prefs.Resolution = res;
 
-		Screen.SetResolution(z, x, true);
+		Screen.SetResolution(width, height, true);
 
 		vcc.mouseOrbit._horizontalSpeed = vcc.mouseOrbit.horizontalSpeed * (1 * res);
 		vcc.mouseOrbit._verticalSpeed = vcc.mouseOrbit.verticalSpeed * (1 * res);
@@ -955,11 +955,11 @@ public class Init : MonoBehaviour
 
 	private float lerp;
 
-	private float clor = 1;
+	private float transitionAlpha = 1;
 
 	private GameObject Transition;
 
-	private float t = 10;
+	private float camLerpSpeed = 10;
 
 	IEnumerator UpdateReflectionIntensity()
 	{

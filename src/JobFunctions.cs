@@ -12,7 +12,7 @@ public class JobFunctions : MonoBehaviour {
     float xp;
     float xp2lvl;
     float lastRealTime;
-    float time;
+    float realDeltaTime;
 
     [HideInInspector]
     public bool startAnimate;
@@ -205,19 +205,19 @@ public class JobFunctions : MonoBehaviour {
     
     private void Update() {
 
-        time = Time.realtimeSinceStartup - lastRealTime;
+        realDeltaTime = Time.realtimeSinceStartup - lastRealTime;
         lastRealTime = Time.realtimeSinceStartup;
 
         if (startAnimate) {
 
             if (lvlRaised != 0) {
 
-                ring.fillAmount = Mathf.Lerp(ring.fillAmount, 1, time * 3);
+                ring.fillAmount = Mathf.Lerp(ring.fillAmount, 1, realDeltaTime * 3);
 
                 if (ring.fillAmount >= 0.93f) {
                     xpBefore = xpToLevelUp;
                 } else {
-                    xpBefore = (int)Mathf.Lerp(xpBefore, xpToLevelUp, time * 4);
+                    xpBefore = (int)Mathf.Lerp(xpBefore, xpToLevelUp, realDeltaTime * 4);
                 }
 
                 xpText.text = xpBefore + " / " + xpToLevelUp;
@@ -231,8 +231,8 @@ public class JobFunctions : MonoBehaviour {
                     lvlRaised -= 1;
                 }
             } else {
-                ring.fillAmount = Mathf.Lerp(ring.fillAmount, xp / xp2lvl, time);
-                xpBefore = (int)Mathf.Lerp(xpBefore, xp, time / 1.5f);
+                ring.fillAmount = Mathf.Lerp(ring.fillAmount, xp / xp2lvl, realDeltaTime);
+                xpBefore = (int)Mathf.Lerp(xpBefore, xp, realDeltaTime / 1.5f);
                 xpText.text = xpBefore + " / " + xp2lvl;
                 if (ring.fillAmount >= (xp / xp2lvl) - 0.01f) {
                     xpText.text = xp + " / " + xp2lvl;

@@ -15,7 +15,7 @@ public class JobList : MonoBehaviour
     private List<Job> jobs = new List<Job>();
     private TruckList.Truck[] trailers = new TruckList.Truck[0];
     private int refreshedTime;
-    private int wfs = 3;
+    private int blockSeconds = 3;
     private bool canRefresh = true;
     private string city = string.Empty;
 
@@ -57,13 +57,13 @@ public class JobList : MonoBehaviour
     IEnumerator SetBlock()
     {
         yield return StartCoroutine(WaitForRealTime(1f));
-        wfs--;
-        transform.Find("Jobs/Header/Block/Text").GetComponent<Text>().text = wfs.ToString();
-        if (wfs == 0)
+        blockSeconds--;
+        transform.Find("Jobs/Header/Block/Text").GetComponent<Text>().text = blockSeconds.ToString();
+        if (blockSeconds == 0)
         {
             transform.Find("Jobs/Header/Block").gameObject.SetActive(false);
             transform.Find("Jobs/Header/Block/Text").GetComponent<Text>().text = "3";
-            wfs = 3;
+            blockSeconds = 3;
         }
         else
             StartCoroutine(SetBlock());
@@ -93,19 +93,19 @@ public class JobList : MonoBehaviour
         }
         for (int i = 0; i <= destinations.Length; i++)
         {
-            int admin = UnityEngine.Random.Range(0, trailerCount);
-            int rtID = 0;
-            while (RandomTrailer.Contains(admin))
+            int trailerIndex = UnityEngine.Random.Range(0, trailerCount);
+            int tries = 0;
+            while (RandomTrailer.Contains(trailerIndex))
             {
-                admin = UnityEngine.Random.Range(0, trailerCount);
-                rtID++;
-                if (rtID > 10)
+                trailerIndex = UnityEngine.Random.Range(0, trailerCount);
+                tries++;
+                if (tries > 10)
                 {
-                    rtID = 0;
+                    tries = 0;
                     break;
                 }
             }
-            RandomTrailer.Add(admin);
+            RandomTrailer.Add(trailerIndex);
         }
         int n = destinations.Length;
         System.Random rnd = new System.Random();
@@ -139,33 +139,33 @@ public class JobList : MonoBehaviour
             k++;
         }
 
-        foreach (Job ToRoute in jobs)
+        foreach (Job job in jobs)
         {
             GameObject currentJob = UnityEngine.Object.Instantiate(sampleJob, transform.Find("Jobs/ScrollView/Viewport/Content"));
             currentJob.SetActive(true);
-            currentJob.name = "Job" + ToRoute.JobID;
+            currentJob.name = "Job" + job.JobID;
             currentJob.GetComponent<RectTransform>().anchoredPosition = new Vector2(25, y);
-            currentJob.transform.Find("Header/Text").GetComponent<Text>().text = "To " + ToRoute.To;
-            currentJob.transform.Find("Reward/Value").GetComponent<Text>().text = ToRoute.Reward.MoneyStr();
-            currentJob.transform.Find("Distance/Value").GetComponent<Text>().text = ToRoute.Km + " KM";
-            currentJob.transform.Find("Load/Value").GetComponent<Text>().text = ToRoute.Load;
-            currentJob.transform.Find("Rating").GetComponent<Text>().text = (ToRoute.Reward / ToRoute.Km).MoneyStr(true) + " / KM";
-            if (lvl >= ToRoute.RequiredLevel)
+            currentJob.transform.Find("Header/Text").GetComponent<Text>().text = "To " + job.To;
+            currentJob.transform.Find("Reward/Value").GetComponent<Text>().text = job.Reward.MoneyStr();
+            currentJob.transform.Find("Distance/Value").GetComponent<Text>().text = job.Km + " KM";
+            currentJob.transform.Find("Load/Value").GetComponent<Text>().text = job.Load;
+            currentJob.transform.Find("Rating").GetComponent<Text>().text = (job.Reward / job.Km).MoneyStr(true) + " / KM";
+            if (lvl >= job.RequiredLevel)
             {
                 currentJob.transform.Find("Lvl").gameObject.SetActive(false);
             }
             else
             {
-                currentJob.transform.Find("Lvl/Text").GetComponent<Text>().text = "Lvl " + ToRoute.RequiredLevel;
+                currentJob.transform.Find("Lvl/Text").GetComponent<Text>().text = "Lvl " + job.RequiredLevel;
             }
-            if (lvl >= ToRoute.RequiredLevel && Prefs.GetTruckBought(ToRoute.Name))
+            if (lvl >= job.RequiredLevel && Prefs.GetTruckBought(job.Name))
             {
                 currentJob.transform.Find("IsOk/Ok").gameObject.SetActive(true);
                 currentJob.transform.Find("IsOk/NotOk").gameObject.SetActive(false);
             }
-            currentJob.transform.Find("Trailer").GetComponent<Image>().sprite = ToRoute.TrailerSprite;
+            currentJob.transform.Find("Trailer").GetComponent<Image>().sprite = job.TrailerSprite;
             currentJob.GetComponent<Button>().onClick.RemoveAllListeners();
-            currentJob.GetComponent<Button>().onClick.AddListener(() => ShowJob(ToRoute.JobID));
+            currentJob.GetComponent<Button>().onClick.AddListener(() => ShowJob(job.JobID));
             j++;
             y += -168;
         }
@@ -397,10 +397,10 @@ public class JobList : MonoBehaviour
             GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/To").gameObject.SetActive(true);
             GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/Image").gameObject.SetActive(false);
             sc.Spline = sp;
-            Transform f1 = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to).transform;
-            Transform f2 = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + from).transform;
-            orbitNav.m_orbitX = (f1.position.x + f2.position.x) / 2 - 17000;
-            orbitNav.m_orbitY = (f1.position.z + f2.position.z) / 2 + -332;
+            Transform toPin = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to).transform;
+            Transform fromPin = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + from).transform;
+            orbitNav.m_orbitX = (toPin.position.x + fromPin.position.x) / 2 - 17000;
+            orbitNav.m_orbitY = (toPin.position.z + fromPin.position.z) / 2 + -332;
             orbitNav.distance = 50;
             if (isDirectionCorrect == false)
             {

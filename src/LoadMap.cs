@@ -3,18 +3,18 @@ using UnityEngine;
 
 public class LoadMap : MonoBehaviour {
 
-    bool isins, isunl;
+    bool isInside, isUnloaded;
     
     private void OnTriggerEnter(Collider other) {
 
         if (other.tag == "Player") {
 
-            if (!isins) {
+            if (!isInside) {
 
                 bool isCity = false;
                 string city = transform.name.Replace("Load", string.Empty);
-                foreach (Custom.Cities myEnumMemberDeviceType in Enum.GetValues(typeof(Custom.Cities))) {
-                    if (city == myEnumMemberDeviceType.ToString())
+                foreach (Custom.Cities knownCity in Enum.GetValues(typeof(Custom.Cities))) {
+                    if (city == knownCity.ToString())
                         isCity = true;
                 }
 
@@ -28,8 +28,8 @@ public class LoadMap : MonoBehaviour {
                 }
             }
 
-            isins = true;
-            isunl = false;
+            isInside = true;
+            isUnloaded = false;
         }
     }
 
@@ -37,20 +37,20 @@ public class LoadMap : MonoBehaviour {
 
         if (other.tag == "Player") {
 
-            if (!isunl) {
+            if (!isUnloaded) {
 
                 bool isCity = false;
                 string city = transform.name.Replace("Load", string.Empty);
-                foreach (Custom.Cities myEnumMemberDeviceType in Enum.GetValues(typeof(Custom.Cities))) {
-                    if (city == myEnumMemberDeviceType.ToString())
+                foreach (Custom.Cities knownCity in Enum.GetValues(typeof(Custom.Cities))) {
+                    if (city == knownCity.ToString())
                         isCity = true;
                 }
 
                 GameObject.Find("Map").transform.Find((isCity ? "Cities/" : string.Empty) + city).gameObject.SetActive(false);
             }
 
-            isunl = true;
-            isins = false;
+            isUnloaded = true;
+            isInside = false;
         }
     }
 }

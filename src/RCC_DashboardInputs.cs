@@ -22,7 +22,7 @@ public class RCC_DashboardInputs : MonoBehaviour
     public GameObject KmhNeedle;
     
     /// <summary>
-    /// Found in Start and read by GetValues2 for the clock.
+    /// Found in Start and read by GetClockAndFuel for the clock.
     /// </summary>
     TOD_Sky sky;
     // KMH label and speed type (KM/H or MPH) label.
@@ -41,7 +41,7 @@ public class RCC_DashboardInputs : MonoBehaviour
 
     float totalConsumption;
     bool messageShown, isFuelRunOut;
-    int x;
+    int ticks;
 
     WaitForSeconds shortWait = new WaitForSeconds(.07f);
     void Start()
@@ -88,19 +88,19 @@ public class RCC_DashboardInputs : MonoBehaviour
     }
 
     /// <summary>
-    /// Ticks every 0.07 s. GetValues2 runs every 70th tick, about 70 × 0.07 = 4.9 s.
+    /// Ticks every 0.07 s. GetClockAndFuel runs every 70th tick, about 70 × 0.07 = 4.9 s.
     /// </summary>
     IEnumerator LateDisplay()
     {
         while (true)
         {
             GetValues();
-            if (x == 70)
+            if (ticks == 70)
             {
-                GetValues2();
-                x = 0;
+                GetClockAndFuel();
+                ticks = 0;
             }
-            x++;
+            ticks++;
 
             yield return shortWait;
         }
@@ -171,16 +171,16 @@ public class RCC_DashboardInputs : MonoBehaviour
             KmhNeedle.transform.eulerAngles = new Vector3(KmhNeedle.transform.eulerAngles.x, KmhNeedle.transform.eulerAngles.y, -KMHNeedleRotation + 136);
         }
 
-        // Summed here each tick and subtracted from the gauge in GetValues2, which then resets it.
+        // Summed here each tick and subtracted from the gauge in GetClockAndFuel, which then resets it.
         totalConsumption += currentCarController.currentConsumption * 4;
     }
-    private void GetValues2()
+    private void GetClockAndFuel()
     {
         int hoursInt = (int)sky.Cycle.Hour;
         // The hour fraction is cut to hundredths, then scaled to minutes. For example, 14.5 gives
         // 50, then 30, so "14:30".
-        double minOneNum = (int)((sky.Cycle.Hour - System.Math.Floor(sky.Cycle.Hour)) * 100d);
-        Hour.text = hoursInt + ":" + (minOneNum * 60 / 100).ToString("00");
+        double hourHundredths = (int)((sky.Cycle.Hour - System.Math.Floor(sky.Cycle.Hour)) * 100d);
+        Hour.text = hoursInt + ":" + (hourHundredths * 60 / 100).ToString("00");
         FuelGuage.fillAmount -= totalConsumption;
         totalConsumption = 0f;
         // The warning shows once, on the first check below 0.3 fill.
@@ -208,11 +208,11 @@ public class RCC_DashboardInputs : MonoBehaviour
         message.Find("Image/Text").GetComponent<Text>().text = "Low fuel!";
         message.gameObject.SetActive(true);
 
-        StartCoroutine(_ShowFuelMessage());
+        StartCoroutine(HideFuelMessage());
         messageShown = true;
     }
 
-    IEnumerator _ShowFuelMessage()
+    IEnumerator HideFuelMessage()
     {
         yield return new WaitForSeconds(10);
         FuelGuage.transform.parent.Find("Message").gameObject.SetActive(false);

@@ -145,11 +145,11 @@ public class RescueTruck : MonoBehaviour
             }
                 
             playerTrailer.transform.rotation = playerTruck.transform.rotation;
-            Vector3 tempDkRt = playerTruck.transform.Find("Static/ConnectPoint").transform.position;
-            Vector3 tempTlrRt = playerTrailer.transform.Find("Static/ConnectPoint").localPosition;
+            Vector3 truckConnectPoint = playerTruck.transform.Find("Static/ConnectPoint").transform.position;
+            Vector3 trailerConnectPoint = playerTrailer.transform.Find("Static/ConnectPoint").localPosition;
             playerTrailer.transform.position =
-                tempDkRt +
-                (Quaternion.Euler(0, playerTrailer.transform.eulerAngles.y - 180, 0) * new Vector3(0, Mathf.Abs(tempTlrRt.y), tempTlrRt.z));
+                truckConnectPoint +
+                (Quaternion.Euler(0, playerTrailer.transform.eulerAngles.y - 180, 0) * new Vector3(0, Mathf.Abs(trailerConnectPoint.y), trailerConnectPoint.z));
 
             playerTrailer.GetComponent<Rigidbody>().isKinematic = false;
 
