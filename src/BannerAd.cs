@@ -83,8 +83,7 @@ public class BannerAd : MonoBehaviour
             adUnitId = IosAdUnitID;
         }
 
-        AdSize adSize;
-        adSize = AdSize.Banner;
+        AdSize adSize = AdSize.Banner;
         // Width and height are used only when SetCustomSize is ticked; otherwise the standard
         // banner size applies.
         if (SetCustomSize)
@@ -97,8 +96,8 @@ public class BannerAd : MonoBehaviour
 
         bannerView.LoadAd(request);
 
-        this.bannerView.OnAdFailedToLoad += new System.EventHandler<AdFailedToLoadEventArgs>(OnAdFailed);
-        this.bannerView.OnAdLoaded += new System.EventHandler<System.EventArgs>(OnAdLoaded);
+        this.bannerView.OnAdFailedToLoad += OnAdFailed;
+        this.bannerView.OnAdLoaded += OnAdLoaded;
     }
 
     private void OnAdLoaded(object sender, System.EventArgs args)

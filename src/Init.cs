@@ -340,9 +340,7 @@ public class Init : MonoBehaviour
 		trailer.transform.Find("Static").gameObject.SetActive(false);
 
 		Quaternion trailerRot = Quaternion.Euler(0, 0, 0);
-		Quaternion truckRot = Quaternion.Euler(0, 0, 0);
-
-		truckRot = truck.transform.rotation;
+		Quaternion truckRot = truck.transform.rotation;
 
 		if (Prefs.LastTrailerRotation != trailerRot && RememberPosition)
 		{
@@ -866,8 +864,8 @@ public class Init : MonoBehaviour
 
 		Screen.SetResolution(width, height, true);
 
-		vcc.mouseOrbit._horizontalSpeed = vcc.mouseOrbit.horizontalSpeed * (1 * res);
-		vcc.mouseOrbit._verticalSpeed = vcc.mouseOrbit.verticalSpeed * (1 * res);
+		vcc.mouseOrbit._horizontalSpeed = vcc.mouseOrbit.horizontalSpeed * res;
+		vcc.mouseOrbit._verticalSpeed = vcc.mouseOrbit.verticalSpeed * res;
 
 		if (GameObject.Find("UI/Controls"))
 		{
@@ -924,7 +922,7 @@ public class Init : MonoBehaviour
 
 		if (isPostEffectsOn)
 		{
-			behaviour = gameObject.AddComponent<PostProcessingBehaviour>() as PostProcessingBehaviour;
+			behaviour = gameObject.AddComponent<PostProcessingBehaviour>();
 			behaviour.profile = (PostProcessingProfile)Resources.Load("PostProfile");
 
 			cgm = behaviour.profile.colorGrading.settings;

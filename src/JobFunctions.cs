@@ -32,11 +32,11 @@ public class JobFunctions : MonoBehaviour {
         }
 
         ring = transform.Find("Panel/Top/Logo/Ring").GetComponent<Image>();
-        ring.fillAmount = (float)Prefs.Xp / (float)Prefs.XpToLevelUp;
+        ring.fillAmount = (float)Prefs.Xp / Prefs.XpToLevelUp;
 
         Camera.main.GetComponent<Init>().FinishJob();
 
-        Destroy(GameObject.Find("Areas/DeliverAreas/" + Prefs.Job.To + "/ParkSpot(Clone)").gameObject);
+        Destroy(GameObject.Find("Areas/DeliverAreas/" + Prefs.Job.To + "/ParkSpot(Clone)"));
 
         Prefs.IsTrailerContacted = false;
         Prefs.Job.JobID = 0;

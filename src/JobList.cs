@@ -124,7 +124,7 @@ public class JobList : MonoBehaviour
             // price ayari
             float price = item.Km * UnityEngine.Random.Range(8f, 12.1f);
             // Level ile orantili price ayari
-            price += price * ((float)currentTrailer.Level / 50f);
+            price += price * (currentTrailer.Level / 50f);
             jobs.Add(new Job()
             {
                 To = item.City.ToString(),
@@ -230,8 +230,8 @@ public class JobList : MonoBehaviour
             item.Find("To").gameObject.SetActive(false);
             item.Find("Image").gameObject.SetActive(true);
         }
-        GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + city1 + "/To").gameObject.SetActive(true);
-        GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + city1 + "/Image").gameObject.SetActive(false);
+        GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + city1 + "/To").SetActive(true);
+        GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + city1 + "/Image").SetActive(false);
 
         transform.Find("Jobs/GetJob/Button").GetComponent<Button>().interactable = true;
         transform.Find("Jobs/GetJob/Button").GetComponent<Button>().onClick.RemoveAllListeners();
@@ -316,11 +316,11 @@ public class JobList : MonoBehaviour
         Prefs.Job.JobID = 0;
         Destroy(GameObject.FindWithTag("Trailer"));
         Prefs.Money -= Prefs.Job.Reward / 5f;
-        transform.Find("Panel/Profile/Panel/Balance").GetComponent<Text>().text = ((float)Prefs.Money).MoneyStr();
+        transform.Find("Panel/Profile/Panel/Balance").GetComponent<Text>().text = Prefs.Money.MoneyStr();
         Prefs.IsTrailerContacted = false;
         GameObject.Find("UI/DashBoard").GetComponent<RCC_DashboardInputs>().SetLabels();
         if (GameObject.Find("Truck/Arrow"))
-            GameObject.Find("Truck/Arrow").gameObject.SetActive(false);
+            GameObject.Find("Truck/Arrow").SetActive(false);
         Camera.main.GetComponent<VehicleCameraController>().mouseOrbit.SetTrailer();
         SetCurrentJobMenu();
         Destroy(GameObject.Find("Areas/DeliverAreas/" + Prefs.Job.To + "/ParkSpot(Clone)"));
@@ -394,8 +394,8 @@ public class JobList : MonoBehaviour
                     item.gameObject.SetActive(false);
                 }
             }
-            GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/To").gameObject.SetActive(true);
-            GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/Image").gameObject.SetActive(false);
+            GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/To").SetActive(true);
+            GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to + "/Image").SetActive(false);
             sc.Spline = sp;
             Transform toPin = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + to).transform;
             Transform fromPin = GameObject.Find("Assets/MenuNavigation/Canvas/Pins/" + from).transform;

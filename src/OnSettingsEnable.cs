@@ -36,7 +36,7 @@ public class OnSettingsEnable : MonoBehaviour
         }
         else
         {
-            GameObject.Find("UI/SettingsPanel/Header/RemoveAds").gameObject.SetActive(false);
+            GameObject.Find("UI/SettingsPanel/Header/RemoveAds").SetActive(false);
         }
 
         SetTrigger(false, settings);
@@ -60,7 +60,7 @@ public class OnSettingsEnable : MonoBehaviour
         settings.transform.Find("Shadows/" + (savedShadow == "On" ? "On" : "Off")).GetComponent<Toggle>().isOn = true;
 
         settings.transform.Find("Sound/Slider").GetComponent<Slider>().value = Prefs.Audio;
-        settings.transform.Find("PostEffects/" + (Prefs.PostEffects == true ? "On" : "Off")).GetComponent<Toggle>().isOn = true;
+        settings.transform.Find("PostEffects/" + (Prefs.PostEffects ? "On" : "Off")).GetComponent<Toggle>().isOn = true;
 
         nav.GetComponent<JobList>().SetCurrentJobMenu();
         garage.transform.Find("Garage").GetComponent<TruckList>().SetNavTruck(Prefs.CurrentTruck);
@@ -71,7 +71,7 @@ public class OnSettingsEnable : MonoBehaviour
         nav.transform.Find("Panel/Profile/Panel/Balance").GetComponent<Text>().text = TsTools.MoneyStr(Prefs.Money);
         nav.transform.Find("Panel/Profile/Panel/Experience").GetComponent<Text>().text = Prefs.Level.ToString();
         nav.transform.Find("Panel/Header/Name").GetComponent<Text>().text = Prefs.Player;
-        nav.transform.Find("Panel/Profile/Panel/Logo/Ring").GetComponent<Image>().fillAmount = (float)Prefs.Xp / (float)Prefs.XpToLevelUp;
+        nav.transform.Find("Panel/Profile/Panel/Logo/Ring").GetComponent<Image>().fillAmount = (float)Prefs.Xp / Prefs.XpToLevelUp;
 
         SetTrigger(true, settings);
         SetTrigger(true, nav);
@@ -85,7 +85,7 @@ public class OnSettingsEnable : MonoBehaviour
 
         if(GameObject.Find("UI/Transition"))
         {
-            GameObject.Find("UI/Transition").gameObject.SetActive(false);
+            GameObject.Find("UI/Transition").SetActive(false);
         }
 
         if(!isProfileImgSet && Social.localUser.authenticated && Social.localUser.image != null)

@@ -46,8 +46,7 @@ public class OrbitMap : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         }
         else if (clicked == true)
         {
-            Touch t;
-            t = new Touch();
+            Touch t = new Touch();
             bool move = false;
             if (Input.touchCount == 1)
             {

@@ -132,7 +132,7 @@ public class Prefs : MonoBehaviour
     public static bool PostEffects
     {
         // Stored as the text "On" or "Off". Any other saved text reads as false.
-        get { return PlayerPrefs.GetString("seklsln34x44", "Off") == "On" ? true : false; }
+        get { return PlayerPrefs.GetString("seklsln34x44", "Off") == "On"; }
         set { PlayerPrefs.SetString("seklsln34x44", value ? "On" : "Off"); }
     }
 

@@ -36,8 +36,6 @@ public class RCC_GetBounds : MonoBehaviour
                 bound.Encapsulate(r.bounds);
             }
         }
-        Vector3 localCenter = bound.center;
-      
-        return localCenter;
+        return bound.center;
     }
 }
