@@ -7,7 +7,7 @@ using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 
-// J1-J6, J21-J24, J26-J29: driving the truck on the PlayScene.
+// Driving the truck on the PlayScene: boot, intro, saved jobs, navigation, saving, day and night, map streaming, cities, hitching, ground, dashboard, damage, camera and steering wheel.
 public class DrivingTests
 {
     static Init Boot(float seconds, Action setup = null)
@@ -47,7 +47,7 @@ public class DrivingTests
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
 
     [Fact]
-    public void J1_FirstBootShowsTheTutorialAndSetsTheGameUp()
+    public void FirstBootShowsTheTutorialAndSetsTheGameUp()
     {
         Boot(4, () => { Prefs.Fuel = 0.4f; Prefs.TruckDamage = 0.6f; });
         Assert.Equal("Welcome Guest", Play.Text("UI/Tutorial(Clone)/Start/Page1/Shadow/Welcome"));
@@ -66,7 +66,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J2_StartEngineIntroPlaysThePanelsAndHandsOverTheCamera()
+    public void StartEngineIntroPlaysThePanelsAndHandsOverTheCamera()
     {
         Init init = Boot(1);
         Transform head = Truck.Find("Chassis/Head");
@@ -87,7 +87,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J3_UnhitchedJobResumesWithTheTrailerAtItsSpawn()
+    public void UnhitchedJobResumesWithTheTrailerAtItsSpawn()
     {
         Init init = Boot(1, () => { Job(false); Prefs.LastPosition = new Vector3(300, 0, -300); });
         Transform trailer = Find("Truck/CurtainSide");
@@ -103,7 +103,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J3_HitchedJobResumesWithTheTrailerOnTheJoint()
+    public void HitchedJobResumesWithTheTrailerOnTheJoint()
     {
         Boot(1.5f, () => Job(true));
         Transform trailer = Find("Truck/CurtainSide");
@@ -116,7 +116,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J4_KmLeftFallsAsTheTruckDrivesAlongTheRoute()
+    public void KmLeftFallsAsTheTruckDrivesAlongTheRoute()
     {
         Boot(1.5f, () => Job(true));
         Assert.Equal("BerlinExit(Clone) PragueEnter(Clone) BerlinPrague(Clone)", string.Join(" ", Find("NavigationPath").Cast<Transform>().Select(t => t.name)));
@@ -131,7 +131,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J4_SavedProgressCountsCompletedPartsAndFinishJobClearsIt()
+    public void SavedProgressCountsCompletedPartsAndFinishJobClearsIt()
     {
         Init init = Boot(4.7f, () => { Job(true); Prefs.NavPercentage = "BerlinExit(Clone):True:200|"; });
         Assert.Equal("316 KM", Play.Text(KmLeft));
@@ -144,7 +144,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J5_QuitSavesTheDriveAndTheNextBootResumesIt()
+    public void QuitSavesTheDriveAndTheNextBootResumesIt()
     {
         string file = Path.GetTempFileName();
         Boot(1.5f, () => { EngineHost.LoadPrefs(file); Job(true); });
@@ -165,7 +165,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J6_NightTurnsTheSunOffAndRaisesExposure()
+    public void NightTurnsTheSunOffAndRaisesExposure()
     {
         Boot(1.5f);
         TOD_Sky sky = Play.Get<TOD_Sky>("Assets/Sky Dome");
@@ -187,7 +187,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J21_LoadTriggersShowAndHideMapChunks()
+    public void LoadTriggersShowAndHideMapChunks()
     {
         Boot(4);
         var ads = Play.Get<InterstitialAdManager>("Assets/Ads/Interstitial");
@@ -201,7 +201,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J22_EnteringACitySetsTheCurrentCity()
+    public void EnteringACitySetsTheCurrentCity()
     {
         Boot(0.2f);
         Assert.Equal("Berlin", Prefs.CurrentCity);
@@ -212,7 +212,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J23_ConnectButtonShowsWhileTheConnectCollidersTouchAndHitchesTheTrailer()
+    public void ConnectButtonShowsWhileTheConnectCollidersTouchAndHitchesTheTrailer()
     {
         Boot(1, () => { Job(false); Prefs.LastPosition = new Vector3(300, 0, -300); Prefs.LastTrailerRotation = Quaternion.Euler(0, 90, 0); });
         Transform trailer = Find("Truck/CurtainSide");
@@ -233,7 +233,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J24_SplatCheckSwapsTheFieldMaterials()
+    public void SplatCheckSwapsTheFieldMaterials()
     {
         Boot(0.5f);
         MeshRenderer field = Play.Get<MeshRenderer>("Map/Cities/Berlin/Field");
@@ -243,7 +243,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J26_DashboardShowsSpeedGearNeedlesAndClock()
+    public void DashboardShowsSpeedGearNeedlesAndClock()
     {
         Boot(1);
         var car = Truck.GetComponent<RCC_CarControllerV3>();
@@ -264,7 +264,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J26_MphLowFuelMessageOnceAndEmptyTankStopsTheEngine()
+    public void MphLowFuelMessageOnceAndEmptyTankStopsTheEngine()
     {
         Boot(1, () => { RCC_Settings.Instance.units = RCC_Settings.Units.MPH; Prefs.Fuel = 0.35f; });
         var car = Truck.GetComponent<RCC_CarControllerV3>();
@@ -288,7 +288,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J27_ImpactsLowerTruckAndTrailerDamage()
+    public void ImpactsLowerTruckAndTrailerDamage()
     {
         Boot(1, () => Job(true));
         Truck.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 30);
@@ -305,7 +305,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J28_ChaseCameraFollowsFurtherBackWithATrailer()
+    public void ChaseCameraFollowsFurtherBackWithATrailer()
     {
         Boot(1, () => { Application.platform = RuntimePlatform.WindowsEditor; Job(true); });
         var vcc = Play.Get<VehicleCameraController>("Truck/Camera");
@@ -320,7 +320,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void J29_SteeringWheelTurnsWithTheDragAndReturnsAtTheSensitivitySpeed()
+    public void SteeringWheelTurnsWithTheDragAndReturnsAtTheSensitivitySpeed()
     {
         Boot(1);
         var wheel = Play.Get<SteeringWheel>("UI/Controls/SteeeringWheel/Steering Wheel");

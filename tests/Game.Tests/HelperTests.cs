@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.PostProcessing;
 using Xunit;
 
-// J30 to J35 run on objects that each test makes, as a scene of theirs would hold; J37 on the saved values.
+// The vehicle and post-processing helpers run on objects that each test makes, as a scene of theirs would hold; then the saved values and formats.
 public class HelperTests
 {
     static GameObject Make(params Type[] components)
@@ -19,7 +19,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J30_MirrorFlipsAndRendersOnlyWhileTheCarIsControlled()
+    public void MirrorFlipsAndRendersOnlyWhileTheCarIsControlled()
     {
         GameObject car = Make(typeof(RCC_CarControllerV3));
         var mirror = new GameObject("Mirror", typeof(Camera));
@@ -38,7 +38,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J31_HoodCameraTurnsInterpolationOffForOnePhysicsStep()
+    public void HoodCameraTurnsInterpolationOffForOnePhysicsStep()
     {
         GameObject hood = Make(typeof(Rigidbody), typeof(RCC_HoodCamera));
         var body = hood.GetComponent<Rigidbody>();
@@ -53,7 +53,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J32_AudioSourcesGoUnderOneFolderAndLiveForTheirClip()
+    public void AudioSourcesGoUnderOneFolderAndLiveForTheirClip()
     {
         GameObject car = Make();
         var clip = new AudioClip { length = 1 };
@@ -76,7 +76,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J33_BoundsCenterLeavesTrailsAndParticlesOut()
+    public void BoundsCenterLeavesTrailsAndParticlesOut()
     {
         GameObject car = Make(typeof(MeshRenderer));
         Assert.Equal(Vector3.zero, RCC_GetBounds.GetBoundsCenter(car.transform));
@@ -91,7 +91,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J34_ArrowKeysSpinTheWheelAndTheMotionAmountIsClamped()
+    public void ArrowKeysSpinTheWheelAndTheMotionAmountIsClamped()
     {
         GameObject wheel = Make(typeof(Rigidbody), typeof(MeshRenderer));
         var demo = wheel.AddComponent<ExampleWheelController>();
@@ -113,7 +113,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J35_MaterialFactoryKeepsOneMaterialAShaderUntilDisposed()
+    public void MaterialFactoryKeepsOneMaterialAShaderUntilDisposed()
     {
         Play.Empty();
         var factory = new MaterialFactory();
@@ -130,7 +130,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void J37_PrefsDefaultsPerTruckKeysAndFormats()
+    public void PrefsDefaultsPerTruckKeysAndFormats()
     {
         Play.Empty();
         Assert.Equal("Guest", Prefs.Player);

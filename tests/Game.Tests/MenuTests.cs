@@ -7,7 +7,7 @@ using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 
-// J7-J14, J25, J36: the pause menu, settings, job market, jobs and deliveries.
+// The pause menu, settings, job market, jobs and deliveries, the menu map and the debug text.
 public class MenuTests
 {
     const string S = "UI/SettingsPanel/", N = S + "Navigation/", J = N + "Jobs/", C = N + "Panel/CurrentJob/", M = "Assets/MenuNavigation/";
@@ -109,7 +109,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J7_MenuStopsTimePlaysMusicShowsProfileAndClosingRestartsTime()
+    public void MenuStopsTimePlaysMusicShowsProfileAndClosingRestartsTime()
     {
         Boot();
         Prefs.Money = 1234;
@@ -149,7 +149,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J8_EachSettingChangesWhatItNamesAndSavesIt()
+    public void EachSettingChangesWhatItNamesAndSavesIt()
     {
         Boot();
         Open();
@@ -180,7 +180,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J9_ChosenTabIsLitWithItsSelectedSpriteOthersDim()
+    public void ChosenTabIsLitWithItsSelectedSpriteOthersDim()
     {
         Boot();
         Open();
@@ -196,7 +196,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J10_MarketListsOneEntryPerDestinationOfTheCityAfterEachRefresh()
+    public void MarketListsOneEntryPerDestinationOfTheCityAfterEachRefresh()
     {
         Boot();
         List();
@@ -241,7 +241,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J11_TakingAJobShowsItsRouteThenSpawnsTheTrailerAndNavigation()
+    public void TakingAJobShowsItsRouteThenSpawnsTheTrailerAndNavigation()
     {
         Boot();
         List();
@@ -282,7 +282,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J12_CurrentJobPanelShowsTheJobAndMovesTheTractor()
+    public void CurrentJobPanelShowsTheJobAndMovesTheTractor()
     {
         Boot();
         Open();
@@ -298,7 +298,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J13_CancellingCostsAFifthOfTheRewardAndRemovesTheTrailer()
+    public void CancellingCostsAFifthOfTheRewardAndRemovesTheTrailer()
     {
         Boot();
         Take("Munich");
@@ -315,7 +315,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J14_AutoParkPaysTheRewardWithoutParkBonusAnimatesAndContinues()
+    public void AutoParkPaysTheRewardWithoutParkBonusAnimatesAndContinues()
     {
         Deliver(3000, true);
         AudioSource engine = Truck.gameObject.AddComponent<AudioSource>();
@@ -379,7 +379,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J25_MenuMapPansAndZoomsWithinItsClampsWhilePressed()
+    public void MenuMapPansAndZoomsWithinItsClampsWhilePressed()
     {
         Boot();
         Open();
@@ -416,7 +416,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J36_DebugShowsItsText()
+    public void DebugShowsItsText()
     {
         Boot();
         Custom.Debug("hello");

@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// J15 to J20 on the PlayScene: rescue, rewarded video, repair and fuel, banner and interstitial ads, the store.
+// On the PlayScene: rescue, rewarded video, repair and fuel, banner and interstitial ads, the store.
 public class ServiceTests
 {
     const string Rescue = "UI/RescueMenu/Window/", Bg = "UI/SettingsPanel/Iap/Bg/";
@@ -54,7 +54,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J15_RescueTakesTheTruckToTheNearestTownFor500()
+    public void RescueTakesTheTruckToTheNearestTownFor500()
     {
         Boot();
         Truck.position = new Vector3(1100, 0, -1500);
@@ -106,7 +106,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J16_WatchingAVideoRepairsForFree()
+    public void WatchingAVideoRepairsForFree()
     {
         Boot();
         Prefs.TruckDamage = 0.5f;
@@ -168,7 +168,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J17_RepairAndFuelFillUpForTheirPrice()
+    public void RepairAndFuelFillUpForTheirPrice()
     {
         Boot();
         Prefs.TruckDamage = 0.6f;
@@ -209,7 +209,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J18_BannerComesAfter30TicksStays45AndReturnsEvery77()
+    public void BannerComesAfter30TicksStays45AndReturnsEvery77()
     {
         Boot();
         var banner = Play.Get<BannerAd>("Assets/Ads/Banner");
@@ -252,7 +252,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J19_EverySecondCountedMapLoadShowsAnInterstitial()
+    public void EverySecondCountedMapLoadShowsAnInterstitial()
     {
         Boot();
         EngineHost.Run(3.2f);
@@ -277,7 +277,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J20_AnUnpaidPurchaseShowsTheStoreError()
+    public void AnUnpaidPurchaseShowsTheStoreError()
     {
         OpenStore();
         EngineHost.Run(0.1f);
