@@ -118,7 +118,7 @@ public class Init : MonoBehaviour
 		truck = (GameObject)Instantiate(Resources.Load("Truck/" + trckName), GameObject.Find("Truck").transform);
 		truck.name = trckName;
 
-		if (Prefs.LastPosition != new Vector3() && RememberPosition)
+		if (Prefs.LastPosition != Vector3.zero && RememberPosition)
 		{
 			truck.transform.position = Prefs.LastPosition;
 			truck.transform.rotation = Prefs.LastRotation;
@@ -133,7 +133,7 @@ public class Init : MonoBehaviour
 		}
 
 		GameObject.Find("Truck/Camera/TrafficSpawner").transform.parent = truck.transform;
-		GameObject.Find("Truck/" + trckName + "/TrafficSpawner").transform.localPosition = new Vector3(0, 0, 0);
+		GameObject.Find("Truck/" + trckName + "/TrafficSpawner").transform.localPosition = Vector3.zero;
 
 		if (Prefs.Job.JobID != 0)
 		{
@@ -339,7 +339,7 @@ public class Init : MonoBehaviour
 		truck.transform.Find("Static").gameObject.SetActive(false);
 		trailer.transform.Find("Static").gameObject.SetActive(false);
 
-		Quaternion trailerRot = Quaternion.Euler(0, 0, 0);
+		Quaternion trailerRot = Quaternion.identity;
 		Quaternion truckRot = truck.transform.rotation;
 
 		if (Prefs.LastTrailerRotation != trailerRot && RememberPosition)
@@ -580,7 +580,7 @@ public class Init : MonoBehaviour
 							isStraight = false;
 						}
 
-						Vector3 pos = new Vector3();
+						Vector3 pos;
 
 						if (isStraight)
 						{
@@ -706,7 +706,6 @@ public class Init : MonoBehaviour
 
 	public void SetTruck()
 	{
-		string trckName = Prefs.CurrentTruck;
 		truck = FindObjectOfType<RCC_CarControllerV3>().gameObject;
 		interior = truck.transform.Find("Chassis/Head/Interior/Interior").GetComponent<MeshRenderer>().sharedMaterials[0];
 		wheel = truck.transform.Find("Chassis/Head/Interior/Wheel").GetComponent<MeshRenderer>().sharedMaterials[0];
@@ -777,14 +776,14 @@ public class Init : MonoBehaviour
 		GameObject.Find("UI/DashBoard/BottomBg").GetComponent<RectTransform>().anchoredPosition = new Vector3(0, -350, 0);
 		GameObject.Find("UI/DashBoard/Nav").GetComponent<RectTransform>().anchoredPosition = new Vector3(GameObject.Find("UI/DashBoard/Nav").GetComponent<RectTransform>().anchoredPosition.x, -350, 0);
 		GameObject.Find("UI/DashBoard/RPM").GetComponent<RectTransform>().anchoredPosition = new Vector3(GameObject.Find("UI/DashBoard/RPM").GetComponent<RectTransform>().anchoredPosition.x, -350, 0);
-		GameObject.Find("UI/DashBoard/Change Camera Button").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		NavPercImage.GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/DashBoard/Headlights Button").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/DashBoard/Tow Button").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/DashBoard/Fuel").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/DashBoard/TruckDamage").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/Pause").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
-		GameObject.Find("UI/NavMask/Masked").GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
+		GameObject.Find("UI/DashBoard/Change Camera Button").GetComponent<RectTransform>().localScale = Vector3.zero;
+		NavPercImage.GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/DashBoard/Headlights Button").GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/DashBoard/Tow Button").GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/DashBoard/Fuel").GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/DashBoard/TruckDamage").GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/Pause").GetComponent<RectTransform>().localScale = Vector3.zero;
+		GameObject.Find("UI/NavMask/Masked").GetComponent<RectTransform>().localScale = Vector3.zero;
 
 	}
 
@@ -951,7 +950,7 @@ public class Init : MonoBehaviour
 	private bool daySet;
 	private bool nightSet;
 
-	private float lerp;
+	private float lastLerpValue;
 
 	private float transitionAlpha = 1;
 
@@ -970,7 +969,7 @@ public class Init : MonoBehaviour
 
 	private WaitForSeconds shortWait = new WaitForSeconds(1);
 
-	private bool isEnabled = true;
+	private bool isLightEnabled = true;
 
 	Vector3 animateTo;
 
@@ -989,7 +988,7 @@ public class Init : MonoBehaviour
 		{
 			if (!nightSet || !daySet)
 			{
-				if (lerp != sky.LerpValue)
+				if (lastLerpValue != sky.LerpValue)
 				{
 					exposure = 1.5f - ((sky.LerpValue * 0.5f) + sky.LerpValue);
 
@@ -1010,14 +1009,14 @@ public class Init : MonoBehaviour
 				}
 			}
 		}
-		lerp = sky.LerpValue;
+		lastLerpValue = sky.LerpValue;
 
 		if (sky.IsNight)
 		{
-			if (isEnabled)
+			if (isLightEnabled)
 			{
 				sky.Components.LightSource.enabled = false;
-				isEnabled = false;
+				isLightEnabled = false;
 
 				if (isPostEffectsOn)
 				{
@@ -1029,10 +1028,10 @@ public class Init : MonoBehaviour
 		}
 		else
 		{
-			if (!isEnabled)
+			if (!isLightEnabled)
 			{
 				sky.Components.LightSource.enabled = true;
-				isEnabled = true;
+				isLightEnabled = true;
 
 				if (isPostEffectsOn)
 				{

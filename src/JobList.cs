@@ -27,7 +27,7 @@ public class JobList : MonoBehaviour
     private bool isDirectionCorrect;
 
     private bool _update;
-    Vector3 newTracPos = new Vector3();
+    Vector3 newTracPos;
 
     [System.Serializable]
     public class Job

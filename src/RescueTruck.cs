@@ -79,15 +79,15 @@ public class RescueTruck : MonoBehaviour
             }
 
             playerTruck.GetComponent<Rigidbody>().Sleep();
-            playerTruck.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
-            playerTruck.transform.Find("Chassis/Head").GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
+            playerTruck.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            playerTruck.transform.Find("Chassis/Head").GetComponent<Rigidbody>().velocity = Vector3.zero;
             playerTruck.transform.position = myLocation.position;
             playerTruck.transform.rotation = myLocation.rotation;
             playerTruck.transform.Find("Chassis/Head").transform.localPosition = new Vector3(0f, 1.85f, 1.7f);
             playerTruck.transform.Find("Chassis/Head").transform.localRotation =
                 (playerTruck.name == "Daf" || playerTruck.name == "Iveco" || playerTruck.name == "Ford" || playerTruck.name == "Renault") ?
                 Quaternion.Euler(-90f, 0f, 0f) :
-                Quaternion.Euler(0f, 0f, 0f);
+                Quaternion.identity;
 
             playerTruck.GetComponent<Rigidbody>().WakeUp();
 
@@ -132,7 +132,7 @@ public class RescueTruck : MonoBehaviour
             playerTruck.transform.Find("Chassis/Head").transform.localRotation =
                 (playerTruck.name == "Daf" || playerTruck.name == "Iveco" || playerTruck.name == "Ford" || playerTruck.name == "Renault") ?
                 Quaternion.Euler(-90f, 0f, 0f) :
-                Quaternion.Euler(0f, 0f, 0f);
+                Quaternion.identity;
 
             playerTruck.transform.rotation = location.rotation;
 
